@@ -17,4 +17,5 @@ public enum GameState {
     PLAYING,
     PLAYER_DIED,
     GAME_OVER,
+    NONE,
 }

@@ -19,7 +19,7 @@ public class LogoScript : MonoBehaviour
     // Update is called once per frame
     protected void Update ()
     {
-        if(GameManager.Instance.m_state != GameState.MENU && !Disabled)
+        if(GameManager.Instance.m_state != GameState.MAIN_MENU && !Disabled)
         {
             Disabled = true;
             StartCoroutine("DisableLogo");
