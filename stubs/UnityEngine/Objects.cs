@@ -115,9 +115,9 @@ namespace UnityEngine
             }
         }
 
-        public T AddComponent<T>() where T : Component, new()
+        public T AddComponent<T>() where T : Component
         {
-            T c = new T();
+            T c = Activator.CreateInstance<T>();
             c.gameObject = this;
             m_components.Add(c);
             if (c is MonoBehaviour mb && Engine.IsLive(this) && activeInHierarchy)
