@@ -68,7 +68,7 @@ public static class Scenes
         {
             sky.BackgroundColours[i] = Color.Lerp(new Color(0.5f, 0.8f, 1f), new Color(0.02f, 0.02f, 0.1f), i / 12f);
         }
-        sky.TransitionDistance = 4;
+        sky.TransitionDistance = 3;
         sky.TransitionSpeed = 1;
         sky.Clouds = new[] { art(2, 1), art(2.4f, 1.2f), art(1.6f, 0.8f) };
         GameObject cloud = prefab("Cloud");
@@ -218,7 +218,7 @@ public static class Scenes
         missile.GetComponent<MissileHookScript>().m_deploy_points[1].localEulerAngles = new Vector3(0, 0, 180);
         GameObject pulling = hook<PullingHookScript>("Pulling Hook");
         pulling.AddComponent<Rigidbody2D>();
-        pulling.AddComponent<SpringJoint2D>().distance = 0.6f;
+        pulling.AddComponent<SpringJoint2D>().distance = 0.3f;
         PullingHookScript pull = pulling.GetComponent<PullingHookScript>();
         pull.m_pulling_time = 2;
         pull.m_pulling_speed = new Vector2(3, 6);
@@ -269,6 +269,8 @@ public static class Scenes
             }
         }
         spawner.m_side_buffer = 0.1f;
+        // Six lanes give three bundle lanes, enough for the two or three bundles of a bundle row.
+        spawner.MaxSpawns = 6;
         return spawner;
     }
 

@@ -23,7 +23,7 @@ public class FacebookButton : MenuButton
     {
         // The screenshot is requested before the share sheet opens so it can be attached along
         // with the score.
-        ScreenCapture.CaptureScreenshot("GrapplingGarry.png");
+        ScreenCapture.CaptureScreenshot(m_share.m_screenshot_name + ".png");
         GetComponent<SpriteRenderer>().sprite = Up;
         m_share.setValue(Manager.GetScore().ToString());
         bumpUp();
