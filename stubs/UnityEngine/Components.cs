@@ -100,14 +100,11 @@ namespace UnityEngine
         private readonly Dictionary<string, int> m_ints = new Dictionary<string, int>();
         private readonly List<(string flag, string method, float delay)> m_events = new List<(string, string, float)>();
 
-        public string state { get; private set; }
-
         public void AddEvent(string flag, string method, float delay) { m_events.Add((flag, method, delay)); }
 
         public bool GetBool(string name) { return m_bools.TryGetValue(name, out bool v) && v; }
-        public int GetInteger(string name) { return m_ints.TryGetValue(name, out int v) ? v : 0; }
         public void SetInteger(string name, int value) { m_ints[name] = value; }
-        public void Play(string stateName) { state = stateName; }
+        public void Play(string stateName) { }
 
         public void SetBool(string name, bool value)
         {

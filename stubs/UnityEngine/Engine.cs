@@ -181,7 +181,6 @@ namespace UnityEngine
                 AsyncOperation op = s_loading;
                 s_loading = null;
                 LoadScene(op.m_scene);
-                op.isDone = true;
             }
         }
 
@@ -685,6 +684,5 @@ namespace UnityEngine
     {
         internal string m_scene;
         public bool allowSceneActivation { get; set; } = true;
-        public bool isDone { get; internal set; }
     }
 }

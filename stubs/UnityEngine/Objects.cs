@@ -94,7 +94,6 @@ namespace UnityEngine
             Engine.s_objects.Add(this);
         }
 
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return m_active; } }
         public bool activeInHierarchy
         {
@@ -232,7 +231,6 @@ namespace UnityEngine
         internal readonly List<Transform> m_children = new List<Transform>();
 
         public Vector3 localPosition { get { return m_local_position; } set { m_local_position = value; } }
-        public Quaternion localRotation { get { return m_local_rotation; } set { m_local_rotation = value; } }
         public Vector3 localScale { get { return m_local_scale; } set { m_local_scale = value; } }
 
         public Vector3 position
@@ -348,7 +346,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return m_enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour

@@ -20,7 +20,6 @@ namespace UnityEngine
     {
         internal static readonly List<Camera> s_all = new List<Camera>();
 
-        public bool orthographic = true;
         public float orthographicSize = 5;
         public Color backgroundColor;
 
@@ -130,14 +129,13 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
 
+        /// <summary>Centred on its rect, whatever the pivot.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit };
+            return new Sprite { rect = rect, pixelsPerUnit = pixelsPerUnit };
         }
     }
 
