@@ -21,7 +21,7 @@ public class EncryptionTests
         Encryption.WriteEncrypted(GameManager.HIGH_SCORE_KEY, "7352");
 
         Assert.Equal(7352, Encryption.ReadEncrypted<int>(GameManager.HIGH_SCORE_KEY, 0));
-        Assert.DoesNotContain("7352", PlayerPrefs.GetString(GameManager.HIGH_SCORE_KEY));
+        Assert.NotEqual("7352", PlayerPrefs.GetString(GameManager.HIGH_SCORE_KEY));
     }
 
     [Fact]

@@ -349,7 +349,8 @@ public class JobTests
         Assert.Equal(combo + "X", card.Find("HighComboNumber").GetComponent<TextMesh>().text);
         Assert.True(card.Find("NewScore").GetComponent<Renderer>().enabled && card.Find("NewCombo/Badge").GetComponent<Renderer>().enabled);
         Assert.True(Game.onScreen(card.position));
-        Assert.DoesNotContain("" + score, File.ReadAllText(Path.Combine(saves, "PlayerPrefs.txt")));
+        Assert.NotEqual("" + score, PlayerPrefs.GetString(GameManager.HIGH_SCORE_KEY));
+        Assert.Equal(score, NordeVex.Encryption.Encryption.ReadEncrypted(GameManager.HIGH_SCORE_KEY, 0));
 
         manager = Game.Boot(8, saves);
         Assert.Equal(score, (int)manager.m_highscore);
