@@ -662,7 +662,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        private static string s_data_path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity-stand-in");
+        private static string s_data_path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "unity-stand-in");
 
         /// <summary>The host may point this at another folder; the prefs are read anew from there.</summary>
         public static string persistentDataPath
