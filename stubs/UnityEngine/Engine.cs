@@ -532,9 +532,6 @@ namespace UnityEngine
             foreach (Transform child in source.transform.m_children)
             {
                 GameObject c = cloneTree(child.gameObject, map, copied);
-                c.transform.m_local_position = child.m_local_position;
-                c.transform.m_local_rotation = child.m_local_rotation;
-                c.transform.m_local_scale = child.m_local_scale;
                 copy.transform.m_children.Add(c.transform);
                 c.transform.m_parent = copy.transform;
             }
