@@ -63,7 +63,7 @@ public class BackgroundScript : MonoBehaviour
         {
             // A new batch is spawned only once every tracked cloud has left view, so batches do
             // not overlap.
-            if(go != null && !go.GetComponent<Renderer>().isVisible)
+            if(go != null && go.activeSelf)
             {
                 return;
             }
@@ -174,7 +174,7 @@ public class BackgroundScript : MonoBehaviour
 		{
             CloudSpawns.Clear();
 			GetComponent<Camera>().backgroundColor = BackgroundColours[0];
-			CurrentColour = 0; LerpedTime = 0;
+			CurrentColour = 0; LerpedTime = 0; Travelled = 0;
 			Transition = MoonSpawned = false;
 			MoveSpeed = 1.5f;
 			return;

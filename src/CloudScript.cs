@@ -38,8 +38,7 @@ public class CloudScript : PoolableObject
 			Seen = true;
 		}
 
-        // fixedDeltaTime gives a fixed step per frame regardless of frame rate.
-        transform.position += Time.fixedDeltaTime * m_velocity;
+        transform.position += Time.deltaTime * m_velocity;
 
 		Vector3 pos = BGCamera.GetComponent<Camera>().WorldToViewportPoint(transform.position);
 

@@ -133,13 +133,12 @@ public class HookScript : PoolableObject
     }
 
     /// <summary>
-    /// The position moves by deltaTime but the offset counts by fixedDeltaTime. The turn-around
-    /// point therefore follows the fixed step and not the real travel distance.
+    /// The offset counts the real travel, so the hook turns around at m_max_offset.
     /// </summary>
     protected void movementBobbing()
     {
         transform.position += new Vector3(0, m_dir * m_speed * Time.deltaTime);
-        m_offset += m_dir * m_speed * Time.fixedDeltaTime;
+        m_offset += m_dir * m_speed * Time.deltaTime;
         if (Mathf.Abs(m_offset) >= m_max_offset)
         {
             m_dir *= -1;

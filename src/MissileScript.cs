@@ -75,13 +75,14 @@ public class MissileScript : PoolableObject
 
             // The turn is limited per frame and not per second, so how fast it turns depends on
             // the frame rate.
-            target_angle = Mathf.MoveTowards(GetComponent<Rigidbody2D>().rotation, target_angle, m_turning_clamp);
+            target_angle = Mathf.MoveTowardsAngle(GetComponent<Rigidbody2D>().rotation, target_angle, m_turning_clamp);
 
             GetComponent<Rigidbody2D>().MoveRotation(target_angle);
             GetComponent<Rigidbody2D>().velocity = Quaternion.AngleAxis(GetComponent<Rigidbody2D>().rotation, Vector3.forward) * Vector3.left * m_max_speed;
 
             if (m_time >= 10)
             {
+                m_target.m_tracked_by_missile = false;
                 gameObject.SetActive(false);
             }
         }

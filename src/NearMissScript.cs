@@ -63,6 +63,7 @@ public class NearMissScript : MonoBehaviour
         yield return new WaitForSeconds(.75f);
         if (TextExists)
         {
+            TextExists = false;
             NearMissText.SetActive(false);
         }
     }

@@ -277,11 +277,11 @@ public class PlayerController : MonoBehaviour {
 		//Simulate Velocity Staying the same
 		if (m_physicsBody.isKinematic) {
 			// Average velocity of the pull so far, scaled down by 1.5. For example, 3 units in 0.5
-			// s gives 3/(0.5*1.5) = 4, capped at m_speed. If Time.time still equals m_start_time,
-			// the divide by zero gives infinity or NaN.
+			// s gives 3/(0.5*1.5) = 4, capped at m_speed. A release in the frame of the attach has
+			// no pull time yet, so it starts from rest.
 			float x = (transform.position.x-m_start_position.x)/((Time.time - m_start_time)*1.5f);
 			float y = (transform.position.y-m_start_position.y)/((Time.time - m_start_time)*1.5f);
-			Vector2 val = new Vector2 (x, y);
+			Vector2 val = Time.time > m_start_time ? new Vector2 (x, y) : Vector2.zero;
 			m_physicsBody.velocity = Vector2.ClampMagnitude (val, m_speed * speedModifier);
 		} else {
 			// If the body was already free, its velocity is only capped at twice the speed.

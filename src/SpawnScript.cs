@@ -290,12 +290,12 @@ public class SpawnScript : MonoBehaviour {
     void spawnBundles() {
 
         // With MinSpawns 2 and MaxSpawns 5 the upper bound is (int)4.0 = 4, so there are 2 or 3
-        // bundles. It needs at most as many as there are bundle lanes.
+        // bundles, and the row stops early once every bundle lane is taken.
         int how_many_bundles = Random.Range(MinSpawns, (int)((MaxSpawns + 1) * (2f/3f))); // get amount of bundles
 
         List<float> spawn_points = new List<float>(m_bundle_spawn_points); // set the list with spawn points
 
-        for(int i = 0; i < how_many_bundles; i++) {
+        for(int i = 0; i < how_many_bundles && spawn_points.Count > 0; i++) {
             spawnBundle(bundles[Random.Range(0,bundles.Length)], offsetPosition(getSpawnPoint(spawn_points),bundle_offset)); // pick a bundle and offset it
         }
 

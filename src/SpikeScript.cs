@@ -141,9 +141,7 @@ public class SpikeScript : PoolableObject {
             return; // cut out
         }
 
-        // Uses fixedDeltaTime inside Update, so the speed is tied to the frame rate, not to real
-        // time.
-        m_move_time += Time.fixedDeltaTime * m_move_factor; // move time = fixed delta time (makes it update over time) * move factor
+        m_move_time += Time.deltaTime * m_move_factor; // move time = delta time (makes it update over time) * move factor
         switch (m_move_type) {
             case MovementType.STATIC: // if static, do nothing
                 break;
@@ -166,7 +164,7 @@ public class SpikeScript : PoolableObject {
     public void circularMove()
     {
         Vector3 result = Vector3.zero; // vec 3 for results = 0,0,0
-        result.x = m_center_pos.x + m_radius * Mathf.Sin(m_move_time); // x pos = pivot point + radius * sine of time.
+        result.x = m_center_pos.x + m_direction * m_radius * Mathf.Sin(m_move_time); // x pos = pivot point + radius * sine of time, mirrored to turn the other way.
         result.y = m_center_pos.y + m_radius * Mathf.Cos(m_move_time); // y pos = pivot point + radius * cos of time, this should make a 2d circle.
 
         transform.position = result; // set transform to result

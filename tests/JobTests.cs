@@ -222,7 +222,7 @@ public class JobTests
     [Fact]
     public void JetpackHook_GivesTheJetpackWithLighterGravityForItsTime()
     {
-        JetpackHookScript hook = GrappleSpecial<JetpackHookScript>(30);
+        JetpackHookScript hook = GrappleSpecial<JetpackHookScript>(103);
         PlayerController player = Game.Player;
         Assert.Equal(0.5f, player.m_physicsBody.gravityScale);
         Assert.True(player.m_jetpack_renderer.gameObject.activeSelf);
@@ -238,7 +238,7 @@ public class JobTests
     [Fact]
     public void MissileHook_LaunchesAMissileAtEachLiveBombAndTheyDetonateThem()
     {
-        Game.Boot(1);
+        Game.Boot(5);
         Game.Play();
         Assert.True(Game.Climb(() => Game.NextHook<MissileHookScript>() != null));
         SpikeScript[] bombs = null;
@@ -267,7 +267,7 @@ public class JobTests
     [Fact]
     public void PullingHook_LiftsThePlayerScoringEveryQuarterSecondThenLetsGo()
     {
-        GameManager manager = Game.Boot(5);
+        GameManager manager = Game.Boot(10);
         Game.Play();
         Assert.True(Game.Climb(() => Game.NextHook<PullingHookScript>() != null));
         PullingHookScript hook = Game.NextHook<PullingHookScript>();
@@ -367,12 +367,26 @@ public class JobTests
     [Fact]
     public void Sky_FollowsAtParallaxChangesColourWithHeightWithDriftingCloudsThenStarsAndMoon()
     {
-        GameManager manager = Game.Boot(8);
+        GameManager manager = Game.Boot(18);
         Camera sky = Find<BackgroundScript>().GetComponent<Camera>();
         CloudScript cloud = Find<CloudScript>();
         float cloud_x = cloud.transform.position.x, sky_y = sky.transform.position.y, main_y = Camera.main.transform.position.y;
         Game.Play();
         Assert.NotEqual(cloud_x, cloud.transform.position.x);
+        // The clouds above pass through the view one after another; once all have gone off the
+        // bottom and back to the pool, the next batch comes above the view.
+        List<GameObject> clouds = Game.Get<List<GameObject>>(Find<BackgroundScript>(), "CloudSpawns");
+        Assert.True(clouds.Count > 1);
+        foreach (GameObject c in clouds.ToArray())
+        {
+            c.transform.position = sky.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 10));
+            Game.Wait(Engine.FrameTime);
+            c.transform.position = sky.ViewportToWorldPoint(new Vector3(0.5f, -0.5f, 10));
+            Game.Wait(Engine.FrameTime);
+        }
+        Game.Wait(0.1f);
+        Assert.NotEmpty(clouds);
+        Assert.All(clouds, c => Assert.True(c.activeSelf && sky.WorldToViewportPoint(c.transform.position).y > 1));
 
         Assert.True(Game.Climb(() => Find<StarScript>() != null));
         Assert.Equal(10, Game.Get<int>(Find<BackgroundScript>(), "CurrentColour"));

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using NordeVex.Encryption;
 using NordeVex.Social;
 using NordeVex.Util;
@@ -89,6 +90,10 @@ public class RuleTests
         Game.Boot();
         Game.Play();
         PlayerController player = Game.Player;
+        // A release in the frame of the attach has no pull time yet, so it starts from rest.
+        player.setDestination(Game.NextHook<PointHookScript>());
+        player.detachHook();
+        Assert.Equal(Vector3.zero, player.m_physicsBody.velocity);
         Game.Grapple(Game.NextHook<PointHookScript>());
         float speed = Game.Get<float>(player, "m_speed");
         // The pull ran at the speed before or after the row that came meanwhile, and its first
@@ -122,6 +127,7 @@ public class RuleTests
                 path.Add(bomb.transform.position);
                 factors.Add(bomb.m_move_factor);
             };
+            float time = Game.Get<float>(bomb, "m_move_time");
             Game.Wait(4);
             if (template == spawner.m_linear_bomb)
             {
@@ -134,6 +140,8 @@ public class RuleTests
             {
                 Assert.All(path, p => Assert.Equal(bomb.m_radius, Vector3.Distance(p, center), 3));
                 Assert.True(path.Max(p => p.x) - path.Min(p => p.x) > bomb.m_radius);
+                // In four seconds its angle moves on by four times its factor, at any frame rate.
+                Assert.Equal(time + 4 * bomb.m_move_factor, Game.Get<float>(bomb, "m_move_time"), 3);
             }
         }
     }
@@ -187,6 +195,18 @@ public class RuleTests
         Assert.Equal(new[] { 0.4f, 0.4f, 0.4f }, chances.Skip(1).Take(3).Select(c => (float)Math.Round(c, 3)));
         Game.Wait(8);
         Assert.Equal(spawner.StartHookChance, Game.Get<float>(spawner, "HookChance"));
+
+        // The default five lanes give two bundle lanes, and a bundle row that rolls three bundles
+        // fills those two.
+        spawner.MaxSpawns = 5;
+        typeof(SpawnScript).GetMethod("Start", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(spawner, null);
+        List<GameObject> spawns = Game.Get<List<GameObject>>(spawner, "Spawns");
+        for (int i = 0; i < 8; i++)
+        {
+            spawns.Clear();
+            typeof(SpawnScript).GetMethod("spawnBundles", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(spawner, null);
+            Assert.Equal(4, spawns.Count);
+        }
     }
 
     [Fact]

@@ -212,6 +212,11 @@ namespace UnityEngine
             return Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
         }
 
+        public static float MoveTowardsAngle(float current, float target, float maxDelta)
+        {
+            return MoveTowards(current, current + DeltaAngle(current, target), maxDelta);
+        }
+
         /// <summary>Shortest signed difference between two angles, -180 to 180.</summary>
         public static float DeltaAngle(float current, float target)
         {
