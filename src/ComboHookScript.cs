@@ -69,16 +69,16 @@ public class ComboHookScript : HookScript
         comboPopup.transform.position = transform.position + new Vector3(Random.Range(-0.5f, 0.5f), Random.Range(-0.5f, 0.5f), 0);
         comboPopup.SetActive(true);
         // The popup is hidden after 0.75 s; null check covers it being destroyed first.
-        StartCoroutine(nearMiss(comboPopup));
+        StartCoroutine(hideComboPopup(comboPopup));
         deactivate();
     }
 
-    IEnumerator nearMiss(GameObject nm)
+    IEnumerator hideComboPopup(GameObject popup)
     {
         yield return new WaitForSeconds(0.75f);
-        if(nm != null)
+        if(popup != null)
         {
-            nm.SetActive(false);
+            popup.SetActive(false);
         }
     }
 

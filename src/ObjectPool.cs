@@ -19,7 +19,7 @@ public class ObjectPool : MonoBehaviour {
 		m_object.SetActive (false);
 		for (int i = 0; i < m_pool_amount; i++) {
 
-			spawnObect();
+			spawnObject();
 		}
 
 
@@ -35,20 +35,20 @@ public class ObjectPool : MonoBehaviour {
 		}
 
 		if (m_grows) {
-			return spawnObect ();
+			return spawnObject ();
 		}
 
 		// Returns null when every object is active and the pool can't grow.
 		return null;
 	}
 
-	private GameObject spawnObect(){
-		GameObject ojk = Instantiate (m_object);
-		m_pool.Add (ojk);
+	private GameObject spawnObject(){
+		GameObject spawned = Instantiate (m_object);
+		m_pool.Add (spawned);
 		if (m_object_parent != null) {
-			ojk.transform.parent = m_object_parent.transform;
+			spawned.transform.parent = m_object_parent.transform;
 		}
-		return ojk;
+		return spawned;
 	}
 
 	protected void  OnDestroy(){

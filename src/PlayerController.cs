@@ -60,7 +60,7 @@ public class PlayerController : MonoBehaviour {
 	private float m_left_time;
 
 	private bool m_seen;
-	private bool m_acheivement;
+	private bool m_achievement;
 	private Animator m_animator;
 	private bool m_has_second_chance;
 
@@ -83,7 +83,7 @@ public class PlayerController : MonoBehaviour {
 
 		m_hook_end = GameObject.FindGameObjectWithTag ("HookEnd");
 		// A stored value that isn't "True" or "False" makes bool.Parse throw here.
-		m_acheivement = bool.Parse (PlayerPrefs.GetString (OFFSCREEN_KEY, false.ToString()));
+		m_achievement = bool.Parse (PlayerPrefs.GetString (OFFSCREEN_KEY, false.ToString()));
 	}
 
 	public bool   isDestination(HookScript other){
@@ -312,9 +312,9 @@ public class PlayerController : MonoBehaviour {
 				}
 				// A nonzero m_left_time means the player came back on screen after leaving it,
 				// which unlocks the close-call achievement once.
-				if (m_left_time > 0 && !m_acheivement && GameManager.Instance.m_state == GameState.PLAYING && Social.localUser.authenticated) {
-					m_acheivement = true;
-					PlayerPrefs.SetString (OFFSCREEN_KEY, m_acheivement.ToString ());
+				if (m_left_time > 0 && !m_achievement && GameManager.Instance.m_state == GameState.PLAYING && Social.localUser.authenticated) {
+					m_achievement = true;
+					PlayerPrefs.SetString (OFFSCREEN_KEY, m_achievement.ToString ());
 					Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_CLOSE_CALL", 100.0, (bool success) => {
 						// handle success or failure
 

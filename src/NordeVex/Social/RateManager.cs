@@ -133,15 +133,15 @@ namespace NordeVex.Social{
 		}
 
 		public void     RateDialogButtonPress(string id){
-			int bla = 5;
+			int button_id;
 			// Ids that don't parse, and values other than 0 or 1, change nothing.
-			if (int.TryParse (id, out bla)) {
+			if (int.TryParse (id, out button_id)) {
 				//Rate Action
-				if (bla == PRESSED_RATE) {
+				if (button_id == PRESSED_RATE) {
 					m_rate_value = PRESSED_RATE;
 					PlayerPrefs.SetInt (RATE_KEY, m_rate_value);
 					showStoreListing ();
-				} else if (bla == DISMISSED) {
+				} else if (button_id == DISMISSED) {
 					//Never Again
 					m_rate_value = NEVER_RATE;
 					PlayerPrefs.SetInt (RATE_KEY, m_rate_value);
