@@ -12,7 +12,7 @@ public class CameraScript : MonoBehaviour
 	void Start()
 	{
 		Manager = GetComponent<GameManager>();
-		Player = Manager.m_player.GetComponent<PlayerController>();
+		Player = Manager.m_player;
 	}
 
 	void Update()

@@ -61,8 +61,8 @@ public class GameManager : MonoBehaviour
         logo.GetComponent<LogoScript>().enabled = true;
 
         // High score and combo load from encrypted storage with defaults 0 and 1.
-        m_highscore = (ProtectedInt)Encryption.ReadEncrypted(HIGH_SCORE_KEY, 0);
-        m_highcombo = (ProtectedInt)Encryption.ReadEncrypted(HIGH_COMBO_KEY, 1);
+        m_highscore = Encryption.ReadEncrypted(HIGH_SCORE_KEY, 0);
+        m_highcombo = Encryption.ReadEncrypted(HIGH_COMBO_KEY, 1);
 	}
 
     /// <summary>
@@ -79,12 +79,11 @@ public class GameManager : MonoBehaviour
 
         //reset GO transform
         m_score_text.resetValue();
-        PlayerController MPC = m_player.GetComponent<PlayerController>();
-        MPC.setup();
+        m_player.setup();
         m_player.transform.position = new Vector3(0, 0.17f, 0);
         Camera.main.transform.position = new Vector3(0, 3, -10);
         m_background_camera.transform.position = new Vector3(-10, 3, -10);
-        m_background_camera.GetComponent<BackgroundScript>().SpawnCloudsOnCamera();
+        m_background_camera.SpawnCloudsOnCamera();
         setupSpawnHook();
         SetupFinished = true;
         ScoreReset = false;
@@ -157,7 +156,7 @@ public class GameManager : MonoBehaviour
                 Setup();
                 if (Social.localUser.authenticated)
                 {
-                    Social.ReportScore((int)m_score, "YOUR_HIGH_SCORE_LEADERBOARD_ID", (bool success) => { });
+                    Social.ReportScore(m_score, "YOUR_HIGH_SCORE_LEADERBOARD_ID", (bool success) => { });
                     Social.ReportScore(m_combo, "YOUR_SCORE_STREAK_LEADERBOARD_ID", (bool success) => { });
                     // The expert achievement needs both more than 7352 points and a combo above 27
                     // in one round.

@@ -18,7 +18,7 @@ public class InputScript : MonoBehaviour
     private void Start ()
     {
         Manager = GetComponent<GameManager> ();
-        PC = Manager.m_player.GetComponent<PlayerController>();
+        PC = Manager.m_player;
     }
 
     // Update is called once per frame

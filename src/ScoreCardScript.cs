@@ -75,7 +75,7 @@ public class ScoreCardScript : GameStatePosition {
 				// The new high is pushed to the manager and persisted. NewScore shows the badge
 				// only on the frame that sets it, and the text stays as it is until the next
 				// round.
-				m_manager.m_highscore = (ProtectedInt)m_manager.GetScore();
+				m_manager.m_highscore = m_manager.GetScore();
 				Encryption.WriteEncrypted("HighScore", m_manager.GetScore().ToString());
 
 			}
@@ -84,7 +84,7 @@ public class ScoreCardScript : GameStatePosition {
 
 				NewCombo = true;
 				LocalCombo = combo;
-				m_manager.m_highcombo = (ProtectedInt)m_manager.GetCombo();
+				m_manager.m_highcombo = m_manager.GetCombo();
 				Encryption.WriteEncrypted("HighCombo", m_manager.GetCombo().ToString());
 
 			}

@@ -8,7 +8,7 @@ public class SecondChanceHookScript : HookScript
     /// </summary>
     protected override void onPlayerCollide(PlayerController player)
     {
-        detachIfDestination(player.GetComponent<PlayerController>());
+        detachIfDestination(player);
         deactivate();
         player.addSecondChance();
     }
