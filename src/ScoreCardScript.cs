@@ -42,9 +42,9 @@ public class ScoreCardScript : GameStatePosition {
 		HComboObj = this.transform.Find ("HighComboNumber").gameObject;
 		NComboObj = this.transform.Find ("NewCombo").gameObject;
 
-		LocalScore = Encryption.ReadEncrypted<int> ("HighScore", 0);
+		LocalScore = Encryption.ReadEncrypted<int> (GameManager.HIGH_SCORE_KEY, 0);
 		// The default best combo is 1, so only a combo of 2 or more counts as new.
-		LocalCombo = Encryption.ReadEncrypted<int> ("HighCombo", 1);
+		LocalCombo = Encryption.ReadEncrypted<int> (GameManager.HIGH_COMBO_KEY, 1);
 	}
 
 	protected override void Update () {
@@ -76,7 +76,7 @@ public class ScoreCardScript : GameStatePosition {
 				// only on the frame that sets it, and the text stays as it is until the next
 				// round.
 				m_manager.m_highscore = m_manager.GetScore();
-				Encryption.WriteEncrypted("HighScore", m_manager.GetScore().ToString());
+				Encryption.WriteEncrypted(GameManager.HIGH_SCORE_KEY, m_manager.GetScore().ToString());
 
 			}
 
@@ -85,7 +85,7 @@ public class ScoreCardScript : GameStatePosition {
 				NewCombo = true;
 				LocalCombo = combo;
 				m_manager.m_highcombo = m_manager.GetCombo();
-				Encryption.WriteEncrypted("HighCombo", m_manager.GetCombo().ToString());
+				Encryption.WriteEncrypted(GameManager.HIGH_COMBO_KEY, m_manager.GetCombo().ToString());
 
 			}
 

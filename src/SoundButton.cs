@@ -10,8 +10,8 @@ public class SoundButton : MenuButton
 	{
 		Renderer = GetComponent<Renderer>() as SpriteRenderer;
 		// Volume is stored as 0 or 1; any other stored value counts as muted.
-		float volume = PlayerPrefs.GetFloat("sound", 1);
-        if (volume == 1 || !PlayerPrefs.HasKey("sound"))
+		float volume = PlayerPrefs.GetFloat(GameManager.SOUND_KEY, 1);
+        if (volume == 1 || !PlayerPrefs.HasKey(GameManager.SOUND_KEY))
 		{
 			Renderer.sprite = OnSpriteUp;
 			AudioListener.volume = 1;
@@ -46,15 +46,15 @@ public class SoundButton : MenuButton
         {
             if (AudioListener.volume == 1)
             {
-                // The choice is saved to the same "sound" key GameManager reads on startup.
+                // The choice is saved under SOUND_KEY, which GameManager reads on startup.
                 AudioListener.volume = 0;
-                PlayerPrefs.SetFloat("sound", 0);
+                PlayerPrefs.SetFloat(GameManager.SOUND_KEY, 0);
                 Renderer.sprite = OffSpriteUp;
             }
             else
             {
                 AudioListener.volume = 1;
-                PlayerPrefs.SetFloat("sound", 1);
+                PlayerPrefs.SetFloat(GameManager.SOUND_KEY, 1);
                 Renderer.sprite = OnSpriteUp;
             }
             bumpUp();
